@@ -1,0 +1,9 @@
+namespace MileRix.Security.SecurityLoginControl
+{
+	public enum LoginButtonType
+	{
+		Button,
+		LinkButton,
+		ImageButton
+	}
+}

@@ -1,0 +1,8 @@
+namespace MileRix.Security.SecurityLoginControl
+{
+	public enum StateType
+	{
+		Cookie,
+		Session
+	}
+}
