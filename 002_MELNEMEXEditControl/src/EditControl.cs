@@ -18,11 +18,6 @@ namespace MELNEMEX.EditControl
     /// it has to be set again on every request.
     /// </summary>
     public delegate void CancelHandler();
-    /// <summary>
-    /// Called after all fields pass checks and are written back; receives the same object that
-    /// EntityObject returns.
-    /// </summary>
-    public delegate void SaveDataHandler(Object doMain);
 
 
  /// <summary>

@@ -213,6 +213,4 @@ namespace MELNEMEX.EditControl
     /// <param name="selItemValue">被选中的值</param>
     [Serializable]
     public delegate void AddItemHandler(DropDownList ddListControl, string selItemValue);
-
-    public delegate void CancelHandler();
 }

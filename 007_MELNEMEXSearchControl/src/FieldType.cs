@@ -2,7 +2,7 @@ using System;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using MELNEMEX.Pager.WebControl;
+using MireRel.Common.WebPager;
 using MireRel.Common.DataAccess;
 
 namespace MELNEMEX.SearchControl
@@ -30,6 +30,11 @@ namespace MELNEMEX.SearchControl
         /// <summary>
         /// bool 布尔类型
         /// </summary>
-        Boolean = 4
+        Boolean = 4,
+        /// <summary>
+        /// 页面使用的别名，即 String（文本框）
+        /// </summary>
+        StringType = String,
+        TextBox = String
     }
 }

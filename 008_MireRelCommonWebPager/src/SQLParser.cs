@@ -37,7 +37,7 @@ namespace MireRel.Common.WebPager
 			DataTable dt = null;
 			int recordsInPage = this.m_Pager.PageRecords;
 			string tempSql = "";
-			if (DBHelper.DatabaseType == DatabaseTypes.MSSQLServer)
+			if (DBHelper.DatabaseType == DatabaseTypes.SqlServer)
 			{
 				// TOP size*page takes every row up to the end of the wanted page.
 				tempSql = "SELECT TOP "+recordsInPage*p_PageNo+" * FROM (" +this.SQLString+ ") Table1"+this.OrderString;

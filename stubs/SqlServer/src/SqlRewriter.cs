@@ -1,0 +1,131 @@
+// A stand-in for SQL Server: this file turns the T-SQL the project sends into SQLite statements.
+using System;
+using System.Collections.Generic;
+using System.Text.RegularExpressions;
+
+namespace SqlServerStandIn
+{
+	/// <summary>
+	/// T-SQL 改写为 SQLite：只改写 SQLite 缺少的写法（TOP、IDENTITY、N''、GETDATE、ISNULL、@@IDENTITY ……）
+	/// </summary>
+	static class SqlRewriter
+	{
+		static readonly Regex Tok = new Regex(@"\s+|--[^\n]*|/\*.*?\*/|N?'(?:[^']|'')*'|\[[^\]]*\]|""[^""]*""|@@?[\w#$]+|[\w#$]+(?:\.\d+)?|<=|>=|<>|!=|\|\||.", RegexOptions.Singleline);
+		static readonly HashSet<string> TextTypes = new HashSet<string> { "NVARCHAR", "VARCHAR", "NCHAR", "CHAR", "NTEXT", "TEXT" };
+
+		/// <summary>
+		/// GETDATE() 的 SQLite 写法，与绑定的日期参数同一格式
+		/// </summary>
+		public const string Now = "(strftime('%Y-%m-%d %H:%M:%f','now','localtime'))";
+
+		/// <summary>
+		/// 把一批 T-SQL 分成语句（分号，或 INSERT ... VALUES (...) / UPDATE / DELETE 后紧跟的下一条语句），逐条改写
+		/// </summary>
+		public static List<string> Split(string sql)
+		{
+			List<string> all = new List<string>();
+			List<string> cur = new List<string>();
+			int depth = 0;
+			bool values = false;
+			foreach (Match m in Tok.Matches(sql))
+			{
+				string s = m.Value, u = s.ToUpperInvariant();
+				if (char.IsWhiteSpace(s[0]) || s.StartsWith("--") || s.StartsWith("/*"))
+					continue;
+				if (s == "(") depth++;
+				else if (s == ")") depth--;
+				if (depth == 0 && cur.Count > 0 && (s == ";" || StartsNew(u, cur[0].ToUpperInvariant(), values)))
+				{
+					all.Add(Rewrite(cur));
+					cur = new List<string>();
+					values = false;
+				}
+				if (s == ";")
+					continue;
+				if (depth == 0 && u == "VALUES")
+					values = true;
+				cur.Add(s);
+			}
+			if (cur.Count > 0)
+				all.Add(Rewrite(cur));
+			return all;
+		}
+
+		static bool StartsNew(string u, string first, bool values)
+		{
+			if (first == "CREATE")
+				return false;
+			if (u == "SELECT")
+				return values || first == "UPDATE" || first == "DELETE";
+			return u == "INSERT" || u == "UPDATE" || u == "DELETE";
+		}
+
+		/// <summary>
+		/// 改写一条语句：TOP n 变为所在 SELECT 末尾的 LIMIT n，CREATE TABLE 的 IDENTITY 变为 AUTOINCREMENT，文本列不分大小写
+		/// </summary>
+		static string Rewrite(List<string> t)
+		{
+			List<string> o = new List<string>();
+			bool create = t[0].ToUpperInvariant() == "CREATE", autoinc = false;
+			string[] limit = new string[t.Count + 2];
+			int d = 0;
+			for (int i = 0; i < t.Count; i++)
+			{
+				string s = t[i], u = s.ToUpperInvariant();
+				string next = i + 1 < t.Count ? t[i + 1].ToUpperInvariant() : "";
+				string prev = i > 0 ? t[i - 1].ToUpperInvariant() : "";
+				if (u == "@@IDENTITY")
+					s = "last_insert_rowid()";
+				else if (u.StartsWith("N'"))
+					s = s.Substring(1);
+				else if ((u == "GETDATE" || u == "SCOPE_IDENTITY") && next == "(" && i + 2 < t.Count && t[i + 2] == ")")
+				{
+					s = u == "GETDATE" ? Now : "last_insert_rowid()";
+					i += 2;
+				}
+				else if (u == "ISNULL" && next == "(")
+					s = "IFNULL";
+				else if (u == "TOP" && (prev == "SELECT" || prev == "DISTINCT") && i + 1 < t.Count)
+				{
+					limit[d] = next == "(" ? "(" + t[i + 2] + ")" : t[i + 1];
+					i += next == "(" ? 3 : 1;
+					continue;
+				}
+				else if (s == "(")
+					limit[++d] = null;
+				else if (s == ")" && d > 0)
+				{
+					if (limit[d] != null)
+						o.Add("LIMIT " + limit[d]);
+					d--;
+				}
+				else if (create && u == "IDENTITY" && next == "(")
+				{
+					while (t[i] != ")") i++;
+					o[o.Count - 1] = "INTEGER";
+					autoinc = true;
+					continue;
+				}
+				else if (create && autoinc && u == "KEY")
+				{
+					s = "KEY AUTOINCREMENT";
+					autoinc = false;
+				}
+				else if (create && TextTypes.Contains(u) && prev != "(" && prev != ",")
+				{
+					if (next == "(")
+					{
+						if (t[i + 2].ToUpperInvariant() != "MAX")
+							s += "(" + t[i + 2] + ")";
+						i += 3;
+					}
+					s += " COLLATE NOCASE";
+				}
+				o.Add(s);
+			}
+			if (limit[0] != null)
+				o.Add("LIMIT " + limit[0]);
+			return string.Join(" ", o);
+		}
+	}
+}
