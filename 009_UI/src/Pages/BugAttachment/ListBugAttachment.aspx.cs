@@ -32,8 +32,7 @@ public partial class Pages_BugAttachment_ListBugAttachment : MELNEMEX.BugMIS.UI.
         {
             //缺陷ID
             FieldInfo FBug_id = new FieldInfo("Bug_ID", "缺陷ID", FieldType.StringType);
-            // The defect ID search field has only this single placeholder item as its list.
-            FBug_id.Items = new ListItem[] { new ListItem("请自行获取列表的值") };
+            FBug_id.Items = Helper.GetListItem_Bug();
 
             //文件路径
             FieldInfo FFilePath = new FieldInfo("FilePath", "文件路径", FieldType.StringType);

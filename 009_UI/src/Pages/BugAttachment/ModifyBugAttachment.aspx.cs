@@ -49,10 +49,13 @@ public partial class Pages_BugAttachment_ModifyBugAttachment : BasePage
          {
               if (EditControl1.ControlType == ControlType.Add)
              {
+                 BLLFactory<BugAttachment>.Instance.Insert(entity as BugAttachmentInfo);
              }
 
              else if (EditControl1.ControlType == ControlType.Edit)
              {
+                 BugAttachmentInfo obj = entity as BugAttachmentInfo;
+                 BLLFactory<BugAttachment>.Instance.Update(obj, obj.ID.ToString());
              }
          }
          catch (Exception exp)
@@ -70,7 +73,7 @@ public partial class Pages_BugAttachment_ModifyBugAttachment : BasePage
     /// <returns>满足条件的记录</returns>
      private object FindByID(int id)
      {
-         BugAttachmentInfo obj = new BugAttachmentInfo();
+         BugAttachmentInfo obj = BLLFactory<BugAttachment>.Instance.FindByID(id.ToString());
          return obj;
      }
     /// <summary>

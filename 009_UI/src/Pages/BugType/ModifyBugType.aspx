@@ -1,0 +1,5 @@
+<%@ Page Language="C#" MasterPageFile="~/MasterPage.master" AutoEventWireup="true" Inherits="Pages_BugType_ModifyBugType" %>
+<%@ Register TagPrefix="ec" Namespace="MELNEMEX.EditControl" Assembly="MELNEMEX.EditControl" %>
+<asp:Content ID="Content1" ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
+    <ec:EditControl ID="EditControl1" runat="server" Width="100%" ShowErrorAfter="True" />
+</asp:Content>

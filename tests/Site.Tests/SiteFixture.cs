@@ -1,0 +1,57 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace Site.Tests
+{
+	/// <summary>
+	/// Starts the site once with `bash run.sh start` (repo root) and stops it with `bash run.sh stop`.
+	/// Test classes join it with [Collection("Site")]; Root is the site's address ending in "/BugMIS/".
+	/// </summary>
+	public class SiteFixture : IDisposable
+	{
+		public static string Root;
+
+		/// <summary>The repository's root folder</summary>
+		public static string Dir;
+
+		public SiteFixture()
+		{
+			string output = Run("start");
+			Match m = Regex.Match(output, @"http://\S+?/BugMIS/");
+			if (!m.Success)
+				throw new Exception("run.sh start failed:\n" + output);
+			Root = m.Value;
+		}
+
+		public void Dispose()
+		{
+			Run("stop");
+		}
+
+		private static string Run(string command)
+		{
+			Dir = AppDomain.CurrentDomain.BaseDirectory;
+			while (!File.Exists(Path.Combine(Dir, "run.sh")))
+				Dir = Path.GetDirectoryName(Dir.TrimEnd('/'));
+			ProcessStartInfo info = new ProcessStartInfo("bash", "run.sh " + command)
+			{
+				WorkingDirectory = Dir, UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true
+			};
+			using (Process p = Process.Start(info))
+			{
+				string err = p.StandardError.ReadToEndAsync().Result;
+				string output = p.StandardOutput.ReadToEnd();
+				p.WaitForExit();
+				return output + err;
+			}
+		}
+	}
+
+	[CollectionDefinition("Site")]
+	public class SiteCollection : ICollectionFixture<SiteFixture>
+	{
+	}
+}
