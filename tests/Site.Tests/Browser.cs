@@ -30,6 +30,12 @@ namespace Site.Tests
 			return b;
 		}
 
+		/// <summary>Chooses a project by its link on default.aspx (which opens Pages/Bug/ListBug.aspx)</summary>
+		public void ChooseProject(string project)
+		{
+			PostBack(Regex.Match(Html, "__doPostBack\\(&#39;([^&]+)&#39;,&#39;&#39;\\)\">" + project + "<").Groups[1].Value, "");
+		}
+
 		/// <summary>Names of the page's inputs of a type, in page order</summary>
 		public List<string> Inputs(string type)
 		{

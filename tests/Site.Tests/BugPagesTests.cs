@@ -1,5 +1,4 @@
 using System;
-using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -126,21 +125,11 @@ namespace Site.Tests
 		private static Browser Open(string user = "admin")
 		{
 			string project = "缺陷页" + Guid.NewGuid().ToString("N").Substring(0, 8);
-			string config = File.ReadAllText(Path.Combine(SiteFixture.Dir, "009_UI/src/web.config"));
-			string data = Regex.Match(config, "key=\"DataAccess\" value=\"([^\"]*)\"").Groups[1].Value;
-			using (SqlConnection c = new SqlConnection(Encoding.UTF8.GetString(Convert.FromBase64String(data))))
-			{
-				c.Open();
-				SqlCommand cmd = new SqlCommand("INSERT INTO Project (Name) VALUES (@name); SELECT @@IDENTITY", c);
-				cmd.Parameters.AddWithValue("@name", project);
-				int id = Convert.ToInt32(cmd.ExecuteScalar());
-				cmd = new SqlCommand("INSERT INTO ProjectSecurity (Project_ID, OU_ID) VALUES (@p, '1,2'); INSERT INTO ProjectModule (Project_ID, Name) VALUES (@p, N'模块A');"
-					+ "INSERT INTO ProjectModule (Project_ID, Name) VALUES (@p, N'模块B'); INSERT INTO ReleaseVersion (Project_ID, Name) VALUES (@p, N'V1')", c);
-				cmd.Parameters.AddWithValue("@p", id);
-				cmd.ExecuteNonQuery();
-			}
+			int id = Convert.ToInt32(SiteFixture.Sql("INSERT INTO Project (Name) VALUES (@name); SELECT @@IDENTITY", "@name", project));
+			SiteFixture.Sql("INSERT INTO ProjectSecurity (Project_ID, OU_ID) VALUES (@p, '1,2'); INSERT INTO ProjectModule (Project_ID, Name) VALUES (@p, N'模块A');"
+				+ "INSERT INTO ProjectModule (Project_ID, Name) VALUES (@p, N'模块B'); INSERT INTO ReleaseVersion (Project_ID, Name) VALUES (@p, N'V1')", "@p", id);
 			Browser b = Browser.SignIn(user, user);
-			b.PostBack(Regex.Match(b.Html, "__doPostBack\\(&#39;([^&]+)&#39;,&#39;&#39;\\)\">" + project + "<").Groups[1].Value, "");
+			b.ChooseProject(project);
 			return b;
 		}
 

@@ -199,7 +199,7 @@ namespace Site.Tests
 			b.Get("Pages/ProjectSecurity/ModifyProjectSecurity.aspx?type=edit&ID=" + id);
 			b.Post("btnSave", "ECL_Project_ID", id, "ECL_OU_ID$0", "1");
 			b.Get("default.aspx");
-			b.PostBack(Regex.Match(b.Html, "__doPostBack\\(&#39;([^&]+)&#39;,&#39;&#39;\\)\">" + project + "<").Groups[1].Value, "");
+			b.ChooseProject(project);
 		}
 	}
 }

@@ -1,6 +1,8 @@
 using System;
+using System.Data.SqlClient;
 using System.Diagnostics;
 using System.IO;
+using System.Text;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -29,6 +31,21 @@ namespace Site.Tests
 		public void Dispose()
 		{
 			Run("stop");
+		}
+
+		/// <summary>Runs sql with the parameters (name, value, ...) on the site's database (web.config's DataAccess); gives the first value</summary>
+		public static object Sql(string sql, params object[] parameters)
+		{
+			string config = File.ReadAllText(Path.Combine(Dir, "009_UI/src/web.config"));
+			string data = Regex.Match(config, "key=\"DataAccess\" value=\"([^\"]*)\"").Groups[1].Value;
+			using (SqlConnection c = new SqlConnection(Encoding.UTF8.GetString(Convert.FromBase64String(data))))
+			{
+				c.Open();
+				SqlCommand cmd = new SqlCommand(sql, c);
+				for (int i = 0; i + 1 < parameters.Length; i += 2)
+					cmd.Parameters.AddWithValue((string)parameters[i], parameters[i + 1]);
+				return cmd.ExecuteScalar();
+			}
 		}
 
 		private static string Run(string command)

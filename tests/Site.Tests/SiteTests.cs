@@ -1,4 +1,3 @@
-using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -84,8 +83,7 @@ namespace Site.Tests
 			Assert.Contains("测试项目", guest.Html);
 			Assert.DoesNotContain("开发项目", guest.Html);
 			Assert.DoesNotContain(">缺陷列表<", guest.Html);
-			string link = Regex.Match(guest.Html, "__doPostBack\\(&#39;([^&]+)&#39;,&#39;&#39;\\)\">测试项目<").Groups[1].Value;
-			guest.PostBack(link, "");
+			guest.ChooseProject("测试项目");
 			Assert.EndsWith("/Pages/Bug/ListBug.aspx", guest.Url.AbsolutePath);
 			guest.Get("default.aspx");
 			Assert.Contains(">缺陷列表<", guest.Html);
@@ -190,16 +188,7 @@ namespace Site.Tests
 		/// <summary>Adds a project open to the organisations ous in the site's database (the stand-in named by web.config's DataAccess)</summary>
 		private static void AddProject(string name, string ous)
 		{
-			string config = File.ReadAllText(Path.Combine(SiteFixture.Dir, "009_UI/src/web.config"));
-			string data = Regex.Match(config, "key=\"DataAccess\" value=\"([^\"]*)\"").Groups[1].Value;
-			using (SqlConnection c = new SqlConnection(Encoding.UTF8.GetString(System.Convert.FromBase64String(data))))
-			{
-				c.Open();
-				SqlCommand cmd = new SqlCommand("INSERT INTO Project (Name) VALUES (@name); INSERT INTO ProjectSecurity (Project_ID, OU_ID) VALUES (@@IDENTITY, @ous)", c);
-				cmd.Parameters.AddWithValue("@name", name);
-				cmd.Parameters.AddWithValue("@ous", ous);
-				cmd.ExecuteNonQuery();
-			}
+			SiteFixture.Sql("INSERT INTO Project (Name) VALUES (@name); INSERT INTO ProjectSecurity (Project_ID, OU_ID) VALUES (@@IDENTITY, @ous)", "@name", name, "@ous", ous);
 		}
 	}
 }
