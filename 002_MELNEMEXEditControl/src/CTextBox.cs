@@ -1,4 +1,5 @@
 using System;
+using System.Web.UI;
 using System.Web.UI.WebControls;
 
 namespace MELNEMEX.EditControl
@@ -11,6 +12,17 @@ namespace MELNEMEX.EditControl
 		private string m_FieldName;
 		private FieldType m_FieldType;
 		private Label errorLabel = new Label();
+
+		/// <summary>
+		/// 不缩进输出，缩进的制表符在 textarea 里会成为回发的文本
+		/// </summary>
+		protected override void Render(HtmlTextWriter writer)
+		{
+			int indent = writer.Indent;
+			writer.Indent = 0;
+			base.Render(writer);
+			writer.Indent = indent;
+		}
 
 		#region IControl 成员
 

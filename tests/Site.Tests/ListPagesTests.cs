@@ -20,7 +20,7 @@ namespace Site.Tests
 			foreach (string f in new[] { "BugType", "BugStatus", "SeverityType", "PriorityType" })
 			{
 				Assert.Contains("Pages/" + f + "/List" + f + ".aspx", dictionary);
-				Crud(b, f, "新" + f);
+				Crud(b, f, "新" + f, "第二条");
 			}
 			// Viewing or editing without an ID goes to the error page
 			b.Get("Pages/BugType/ModifyBugType.aspx?type=edit");
@@ -174,17 +174,23 @@ namespace Site.Tests
 			return Ids(b).Last();
 		}
 
-		/// <summary>Adds a record named name, views it, renames it and deletes it</summary>
-		static void Crud(Browser b, string f, string name)
+		/// <summary>Adds a record named name (then the other values), views it, renames it, leaving its
+		/// multi-line fields as they were, and deletes it</summary>
+		static void Crud(Browser b, string f, string name, params string[] others)
 		{
-			string id = Add(b, f, name);
+			string id = Add(b, f, new[] { name }.Concat(others).ToArray());
 			Assert.Contains(">" + name + "<", b.Html);
 			string edit = "Pages/" + f + "/Modify" + f + ".aspx?ID=" + id + "&type=";
 			b.Get(edit + "view");
 			Assert.Contains("value=\"" + name + "\"", b.Html);
 			Assert.DoesNotContain("btnSave", b.Html);
+			Func<string> multiLine = () => string.Join("|", Regex.Matches(b.Html, "<textarea[^>]*>(.*?)</textarea>", RegexOptions.Singleline).Cast<Match>().Select(m => m.Groups[1].Value));
 			b.Get(edit + "edit");
+			string kept = multiLine();
 			b.Post("btnSave", Form(b, name + "改"));
+			b.Get(edit + "edit");
+			Assert.Equal(kept, multiLine());
+			List(b, f);
 			b.Post("Last");
 			Assert.Contains(">" + name + "改<", b.Html);
 			b.Post("btnDelete", b.Inputs("checkbox")[Ids(b).IndexOf(id)], "on");
