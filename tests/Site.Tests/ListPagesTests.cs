@@ -34,11 +34,11 @@ namespace Site.Tests
 		}
 
 		[Fact]
-		public void SearchByTextAndDateRangeRememberedAndBadDateAlerted()
+		public void SearchByTextDateAndNumberRangesRememberedAndBadDateAlerted()
 		{
 			Browser b = Browser.SignIn("admin", "admin");
-			Add(b, "Project", "搜索甲");
-			Add(b, "Project", "搜索乙");
+			string first = Add(b, "Project", "搜索甲");
+			string second = Add(b, "Project", "搜索乙");
 			b.Post("btnNormalSearch", "SCL_Name", "搜索甲");
 			Assert.Contains("搜索甲", b.Html);
 			Assert.DoesNotContain("搜索乙", b.Html);
@@ -48,6 +48,18 @@ namespace Site.Tests
 			b.Post("btnNormalSearch", "SCL_Name", "搜索", "SCL_CreateTime1", DateTime.Now.AddDays(1).ToString("yyyy-MM-dd"));
 			Assert.DoesNotContain("搜索甲", b.Html);
 			b.Post("btnNormalSearch", "SCL_Name", "搜索", "SCL_CreateTime1", "2000-01-01", "SCL_CreateTime2", DateTime.Now.AddDays(1).ToString("yyyy-MM-dd"));
+			Assert.Contains("搜索乙", b.Html);
+			// 编号 from only, to only, and both
+			b.Post("btnNormalSearch", "SCL_ID1", second);
+			Assert.DoesNotContain("搜索甲", b.Html);
+			Assert.Contains("搜索乙", b.Html);
+			List(b, "Project");
+			Assert.Equal(second, b.Text("SCL_ID1"));
+			b.Post("btnNormalSearch", "SCL_ID1", "", "SCL_ID2", first);
+			Assert.Contains("搜索甲", b.Html);
+			Assert.DoesNotContain("搜索乙", b.Html);
+			b.Post("btnNormalSearch", "SCL_ID1", second, "SCL_ID2", second);
+			Assert.DoesNotContain("搜索甲", b.Html);
 			Assert.Contains("搜索乙", b.Html);
 			b.Post("btnNormalSearch", "SCL_CreateTime1", "不是日期");
 			Assert.NotEmpty(b.Alerts);

@@ -29,6 +29,7 @@ public class Pages_Project_ListProject : BasePage
         {
             SearchControl1.SearchFields = new FieldInfo[]
                 {
+                    new FieldInfo("ID", "编号", FieldType.Numeric),
                     new FieldInfo("Name", "项目名称", FieldType.String),
                     new FieldInfo("Creator", "创建人", FieldType.String),
                     new FieldInfo("CreateTime", "创建时间", FieldType.DateTime),
