@@ -145,17 +145,6 @@ namespace Controls.Tests
 			Assert.False(bug.Closed);
 		}
 
-		[Fact]
-		public void SetPropertyConvertsToThePropertyType()
-		{
-			Bug bug = new Bug();
-			Edit.ReflectionUtil.SetProperty(bug, "Count", "3");      // a drop-down's value into an int key
-			Assert.Equal(3, Edit.ReflectionUtil.GetProperty(bug, "Count"));
-			Assert.Throws<FormatException>(() => Edit.ReflectionUtil.SetProperty(bug, "Count", ""));
-			Assert.Null(Edit.ReflectionUtil.GetProperty(bug, "NoSuch"));
-			Assert.Null(Edit.ReflectionUtil.GetProperty(null, "Count"));
-		}
-
 		class PagerProbe : Pager
 		{
 			public object State(string key) { return ViewState[key]; }

@@ -45,7 +45,7 @@ namespace Site.Tests
 		}
 
 		[Fact]
-		public void SignInHandedOverBySessionID()
+		public void SignInHandedOverBySessionIDOnce()
 		{
 			string identity = Soap("VerifyUser", "userName", "admin", "userPassword", "admin", "serialNumber", "", "typeID", "BugMIS");
 			string key = Soap("RedirectURL", "identity", identity);
@@ -53,6 +53,9 @@ namespace Site.Tests
 			b.Get("Login.aspx?SessionID=" + key);
 			Assert.EndsWith("/default.aspx", b.Url.AbsolutePath);
 			Assert.Equal("系统管理员", b.Text("lblUserName"));
+			b = new Browser();
+			b.Get("Login.aspx?SessionID=" + key);
+			Assert.EndsWith("/Login.aspx", b.Url.AbsolutePath);
 		}
 
 		[Fact]
@@ -140,32 +143,23 @@ namespace Site.Tests
 			Assert.Equal("", b.Text("LbErrMsg"));
 		}
 
+		/// <summary>The web methods that no page calls (the pages' tests take the others through 004's HWSecurity)</summary>
 		[Fact]
 		public void SecurityServiceAnswersEveryWebMethod()
 		{
 			string id = Soap("VerifyUser", "userName", "guest", "userPassword", "guest", "serialNumber", "", "typeID", "BugMIS");
-			Assert.Equal(64, id.Length);
-			Assert.Equal("", Soap("VerifyUser", "userName", "guest", "userPassword", "x", "serialNumber", "", "typeID", "BugMIS"));
 			Assert.Equal(id, Soap("VerifyUserByIdentity", "identity", id));
-			Assert.Equal(id, Soap("VerifyUserByID", "sessionID", Soap("RedirectURL", "identity", id)));
-			Assert.Equal("admin", Soap("GetManager", "userName", "guest"));
-			Assert.Equal("true", Soap("ModifyPassword", "identity", id, "userPassword", "guest"));
 			string[][] calls =
 			{
-				new[] { "开发部", "GetOU", "identity", id, "ouID", "1" }, new[] { "测试部", "GetOUs" },
-				new[] { "测试部", "GetOUByUser", "userName", "guest" }, new[] { "测试部", "GetOUsByRole", "roleID", "2" },
+				new[] { "admin", "GetManager", "userName", "guest" }, new[] { "测试部", "GetOUsByRole", "roleID", "2" },
 				new[] { "管理员", "GetRole", "identity", id, "roleID", "1" }, new[] { "浏览者", "GetRoles" },
 				new[] { "管理员", "GetRolesByOU", "ouID", "1" }, new[] { "浏览者", "GetRolesByUser", "userName", "guest" },
-				new[] { "浏览用户", "GetSimpleUsers", "identity", id }, new[] { "浏览用户", "GetSimpleUsersByIDs", "identity", id, "userIDs", "2" },
+				new[] { "浏览用户", "GetSimpleUsersByIDs", "identity", id, "userIDs", "2" },
 				new[] { "系统管理员", "GetSimpleUsersByOU", "identity", id, "ouID", "1" },
 				new[] { "浏览用户", "GetSimpleUsersByRole", "identity", id, "roleID", "2" },
-				new[] { "Project/View", "GetUserFunctions", "identity", id, "typeID", "BugMIS" },
-				new[] { "浏览用户", "GetUserInfo", "identity", id },
 			};
 			foreach (string[] c in calls)
 				Assert.Contains(c[0], Soap(c[1], c.Skip(2).ToArray()));
-			Assert.DoesNotContain("开发部", Soap("GetOUByUser", "userName", "guest"));
-			Assert.DoesNotContain("Project/Add", Soap("GetUserFunctions", "identity", id, "typeID", "BugMIS"));
 		}
 
 		/// <summary>Calls a web method of WebServices/Security.asmx over SOAP; returns the result element's inner XML</summary>

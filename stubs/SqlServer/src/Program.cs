@@ -1,6 +1,5 @@
 // A stand-in for SQL Server: a small TDS server on 127.0.0.1 that keeps its data in one SQLite file.
 using System;
-using System.Configuration;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -10,17 +9,17 @@ using System.Threading;
 namespace SqlServerStandIn
 {
 	/// <summary>
-	/// 启动：--port N --db 文件 --init 脚本（缺省取 App.config 的 Port、Database、Init）；脚本只在新库时执行
+	/// 启动：--port N --db 文件 --init 脚本；脚本只在新库时执行
 	/// </summary>
 	static class Program
 	{
 		static int Main(string[] args)
 		{
-			int port = int.Parse(Setting(args, "port", "Port") ?? "14331");
-			string db = Setting(args, "db", "Database") ?? "bugmis.db", init = Setting(args, "init", "Init");
+			int port = int.Parse(Setting(args, "port"));
+			string db = Setting(args, "db"), init = Setting(args, "init");
 			bool fresh = !File.Exists(db) || new FileInfo(db).Length == 0;
 			SqliteEngine engine = new SqliteEngine(db);
-			if (fresh && !string.IsNullOrEmpty(init))
+			if (fresh)
 			{
 				// 语句之间以只有 GO 的行分隔
 				foreach (string batch in Regex.Split(File.ReadAllText(init), @"^\s*GO\s*$", RegexOptions.Multiline | RegexOptions.IgnoreCase))
@@ -62,11 +61,9 @@ namespace SqlServerStandIn
 			}
 		}
 
-		static string Setting(string[] args, string arg, string key)
+		static string Setting(string[] args, string arg)
 		{
-			int i = Array.IndexOf(args, "--" + arg);
-			string v = i >= 0 && i + 1 < args.Length ? args[i + 1] : ConfigurationManager.AppSettings[key];
-			return string.IsNullOrEmpty(v) ? null : v;
+			return args[Array.IndexOf(args, "--" + arg) + 1];
 		}
 	}
 }

@@ -6,58 +6,36 @@ using System.Text.RegularExpressions;
 namespace SqlServerStandIn
 {
 	/// <summary>
-	/// T-SQL 改写为 SQLite：只改写 SQLite 缺少的写法（TOP、IDENTITY、N''、GETDATE、ISNULL、@@IDENTITY ……）
+	/// T-SQL 改写为 SQLite：只改写 SQLite 缺少的写法（TOP、IDENTITY、N''、@@IDENTITY）
 	/// </summary>
 	static class SqlRewriter
 	{
 		static readonly Regex Tok = new Regex(@"\s+|--[^\n]*|/\*.*?\*/|N?'(?:[^']|'')*'|\[[^\]]*\]|""[^""]*""|@@?[\w#$]+|[\w#$]+(?:\.\d+)?|<=|>=|<>|!=|\|\||.", RegexOptions.Singleline);
-		static readonly HashSet<string> TextTypes = new HashSet<string> { "NVARCHAR", "VARCHAR", "NCHAR", "CHAR", "NTEXT", "TEXT" };
 
 		/// <summary>
-		/// GETDATE() 的 SQLite 写法，与绑定的日期参数同一格式
-		/// </summary>
-		public const string Now = "(strftime('%Y-%m-%d %H:%M:%f','now','localtime'))";
-
-		/// <summary>
-		/// 把一批 T-SQL 分成语句（分号，或 INSERT ... VALUES (...) / UPDATE / DELETE 后紧跟的下一条语句），逐条改写
+		/// 把一批 T-SQL 按分号分成语句，逐条改写
 		/// </summary>
 		public static List<string> Split(string sql)
 		{
 			List<string> all = new List<string>();
 			List<string> cur = new List<string>();
-			int depth = 0;
-			bool values = false;
 			foreach (Match m in Tok.Matches(sql))
 			{
-				string s = m.Value, u = s.ToUpperInvariant();
+				string s = m.Value;
 				if (char.IsWhiteSpace(s[0]) || s.StartsWith("--") || s.StartsWith("/*"))
 					continue;
-				if (s == "(") depth++;
-				else if (s == ")") depth--;
-				if (depth == 0 && cur.Count > 0 && (s == ";" || StartsNew(u, cur[0].ToUpperInvariant(), values)))
-				{
-					all.Add(Rewrite(cur));
-					cur = new List<string>();
-					values = false;
-				}
 				if (s == ";")
-					continue;
-				if (depth == 0 && u == "VALUES")
-					values = true;
-				cur.Add(s);
+				{
+					if (cur.Count > 0)
+						all.Add(Rewrite(cur));
+					cur = new List<string>();
+				}
+				else
+					cur.Add(s);
 			}
 			if (cur.Count > 0)
 				all.Add(Rewrite(cur));
 			return all;
-		}
-
-		static bool StartsNew(string u, string first, bool values)
-		{
-			if (first == "CREATE")
-				return false;
-			if (u == "SELECT")
-				return values || first == "UPDATE" || first == "DELETE";
-			return u == "INSERT" || u == "UPDATE" || u == "DELETE";
 		}
 
 		/// <summary>
@@ -78,17 +56,9 @@ namespace SqlServerStandIn
 					s = "last_insert_rowid()";
 				else if (u.StartsWith("N'"))
 					s = s.Substring(1);
-				else if ((u == "GETDATE" || u == "SCOPE_IDENTITY") && next == "(" && i + 2 < t.Count && t[i + 2] == ")")
+				else if (u == "TOP" && prev == "SELECT")
 				{
-					s = u == "GETDATE" ? Now : "last_insert_rowid()";
-					i += 2;
-				}
-				else if (u == "ISNULL" && next == "(")
-					s = "IFNULL";
-				else if (u == "TOP" && (prev == "SELECT" || prev == "DISTINCT") && i + 1 < t.Count)
-				{
-					limit[d] = next == "(" ? "(" + t[i + 2] + ")" : t[i + 1];
-					i += next == "(" ? 3 : 1;
+					limit[d] = t[++i];
 					continue;
 				}
 				else if (s == "(")
@@ -111,7 +81,7 @@ namespace SqlServerStandIn
 					s = "KEY AUTOINCREMENT";
 					autoinc = false;
 				}
-				else if (create && TextTypes.Contains(u) && prev != "(" && prev != ",")
+				else if (create && u == "NVARCHAR")
 				{
 					if (next == "(")
 					{

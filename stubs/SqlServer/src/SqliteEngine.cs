@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Runtime.InteropServices;
-using System.Text.RegularExpressions;
 
 namespace SqlServerStandIn
 {
@@ -17,13 +16,12 @@ namespace SqlServerStandIn
 	}
 
 	/// <summary>
-	/// 结果列：名称、类型（i int, I bigint, b bit, f float, d decimal, t datetime, s nvarchar）、精度、小数位
+	/// 结果列：名称、类型（i int, t datetime, s nvarchar）
 	/// </summary>
 	class Column
 	{
 		public string Name;
 		public char Kind;
-		public byte Prec, Scale;
 	}
 
 	/// <summary>
@@ -64,7 +62,6 @@ namespace SqlServerStandIn
 		[DllImport(Lib)] static extern IntPtr sqlite3_column_decltype16(IntPtr st, int c);
 		[DllImport(Lib)] static extern int sqlite3_column_type(IntPtr st, int c);
 		[DllImport(Lib)] static extern long sqlite3_column_int64(IntPtr st, int c);
-		[DllImport(Lib)] static extern double sqlite3_column_double(IntPtr st, int c);
 		[DllImport(Lib)] static extern IntPtr sqlite3_column_text16(IntPtr st, int c);
 		[DllImport(Lib)] static extern int sqlite3_column_bytes16(IntPtr st, int c);
 		[DllImport(Lib)] static extern int sqlite3_changes(IntPtr db);
@@ -108,7 +105,7 @@ namespace SqlServerStandIn
 					for (int c = 0; c < n; c++)
 					{
 						int type = sqlite3_column_type(st, c);
-						row[c] = type == 1 ? (object)sqlite3_column_int64(st, c) : type == 2 ? (object)sqlite3_column_double(st, c)
+						row[c] = type == 1 ? (object)sqlite3_column_int64(st, c)
 							: type == 5 ? (object)DBNull.Value : Marshal.PtrToStringUni(sqlite3_column_text16(st, c), sqlite3_column_bytes16(st, c) / 2);
 					}
 					r.Rows.Add(row);
@@ -136,14 +133,12 @@ namespace SqlServerStandIn
 		{
 			if (v == null || v is DBNull)
 				sqlite3_bind_null(st, i);
-			else if (v is bool)
-				sqlite3_bind_int64(st, i, (bool)v ? 1 : 0);
-			else if (v is double || v is float || v is decimal)
+			else if (v is decimal)
 				sqlite3_bind_double(st, i, Convert.ToDouble(v, Inv));
 			else if (v is DateTime)
 				BindText(st, i, ((DateTime)v).ToString(DateFormat, Inv));
-			else if (v is string || v is Guid)
-				BindText(st, i, v.ToString());
+			else if (v is string)
+				BindText(st, i, (string)v);
 			else
 				sqlite3_bind_int64(st, i, Convert.ToInt64(v, Inv));
 		}
@@ -159,38 +154,10 @@ namespace SqlServerStandIn
 		static Column Describe(string name, string decl, List<object[]> rows, int c)
 		{
 			string d = (decl ?? "").ToUpperInvariant();
-			Column col = new Column { Name = name ?? "", Prec = 18 };
-			col.Kind = d.Contains("BIGINT") ? 'I' : d.Contains("INT") ? 'i' : d.Contains("BIT") ? 'b'
-				: d.Contains("DEC") || d.Contains("NUM") || d.Contains("MONEY") ? 'd' : d.Contains("FLOA") || d.Contains("REAL") || d.Contains("DOUB") ? 'f'
-				: d.Contains("DATE") || d.Contains("TIME") ? 't' : d.Length > 0 ? 's' : '?';
-			if (col.Kind == 'd')
-			{
-				Match m = Regex.Match(d, @"\(\s*(\d+)\s*(?:,\s*(\d+)\s*)?\)");
-				if (m.Success)
-				{
-					col.Prec = byte.Parse(m.Groups[1].Value);
-					col.Scale = m.Groups[2].Success ? byte.Parse(m.Groups[2].Value) : (byte)0;
-				}
-				else if (d.Contains("MONEY"))
-				{
-					col.Prec = 19;
-					col.Scale = 4;
-				}
-			}
+			Column col = new Column { Name = name ?? "" };
+			col.Kind = d.Contains("INT") ? 'i' : d.Contains("DATE") ? 't' : d.Length > 0 ? 's' : '?';
 			if (col.Kind == '?')
-			{
-				col.Kind = 'i';
-				foreach (object[] row in rows)
-				{
-					object v = row[c];
-					if (v is string)
-						col.Kind = 's';
-					else if (v is double && col.Kind != 's')
-						col.Kind = 'f';
-					else if (v is long && col.Kind == 'i' && ((long)v > int.MaxValue || (long)v < int.MinValue))
-						col.Kind = 'I';
-				}
-			}
+				col.Kind = rows.Exists(row => row[c] is string) ? 's' : 'i';
 			return col;
 		}
 	}

@@ -13,10 +13,9 @@ namespace SqlServerStandIn
 	class TdsSession
 	{
 		/// <summary>
-		/// SQL_Latin1_General_CP1_CI_AS：客户端 varchar 参数按代码页 1252 编码
+		/// SQL_Latin1_General_CP1_CI_AS：登录时与文本结果列的排序规则
 		/// </summary>
 		static readonly byte[] Collation = { 0x09, 0x04, 0xD0, 0x00, 0x34 };
-		static readonly Encoding Ansi = Encoding.GetEncoding(1252);
 		static readonly DateTime Base1900 = new DateTime(1900, 1, 1);
 		readonly Stream m_Stream;
 		readonly SqliteEngine m_Engine;
@@ -178,18 +177,13 @@ namespace SqlServerStandIn
 			byte[] b;
 			switch (type)
 			{
-				case 0x26: case 0x68: case 0x6D: case 0x6E: case 0x6F: case 0x24:
+				case 0x26: case 0x6F:
 					r.ReadByte();
 					b = r.ReadBytes(r.ReadByte());
 					if (b.Length == 0) return DBNull.Value;
-					if (type == 0x26) return b.Length == 1 ? b[0] : b.Length == 2 ? BitConverter.ToInt16(b, 0) : b.Length == 4 ? BitConverter.ToInt32(b, 0) : (object)BitConverter.ToInt64(b, 0);
-					if (type == 0x68) return b[0] != 0;
-					if (type == 0x6D) return b.Length == 4 ? BitConverter.ToSingle(b, 0) : BitConverter.ToDouble(b, 0);
-					if (type == 0x6E) return (b.Length == 4 ? BitConverter.ToInt32(b, 0) : (long)BitConverter.ToInt32(b, 0) << 32 | BitConverter.ToUInt32(b, 4)) / 10000m;
-					if (type == 0x24) return new Guid(b);
-					if (b.Length == 4) return Base1900.AddDays(BitConverter.ToUInt16(b, 0)).AddMinutes(BitConverter.ToUInt16(b, 2));
+					if (type == 0x26) return BitConverter.ToInt32(b, 0);
 					return Base1900.AddDays(BitConverter.ToInt32(b, 0)).AddMilliseconds((long)(BitConverter.ToUInt32(b, 4) / 0.3 + 0.5));
-				case 0x6A: case 0x6C:
+				case 0x6C:
 					r.ReadBytes(2);
 					byte scale = r.ReadByte();
 					b = r.ReadBytes(r.ReadByte());
@@ -197,29 +191,16 @@ namespace SqlServerStandIn
 					int[] p = new int[3];
 					Buffer.BlockCopy(b, 1, p, 0, Math.Min(12, b.Length - 1));
 					return new decimal(p[0], p[1], p[2], b[0] == 0, scale);
-				case 0x2A:
-					int digits = r.ReadByte();
-					b = r.ReadBytes(r.ReadByte());
-					if (b.Length == 0) return DBNull.Value;
-					long time = 0;
-					for (int i = b.Length - 4; i >= 0; i--)
-						time = time << 8 | b[i];
-					for (int i = digits; i < 7; i++)
-						time *= 10;
-					return new DateTime((b[b.Length - 3] | b[b.Length - 2] << 8 | b[b.Length - 1] << 16) * TimeSpan.TicksPerDay + time);
-				case 0xE7: case 0xEF: case 0xA7: case 0xAF: case 0xA5: case 0xAD:
+				case 0xE7:
 					ushort max = r.ReadUInt16();
-					if (type != 0xA5 && type != 0xAD)
-						r.ReadBytes(5);
+					r.ReadBytes(5);
 					b = max == 0xFFFF ? Plp(r) : Bytes16(r);
-					if (b == null) return DBNull.Value;
-					if (type == 0xA5 || type == 0xAD) return b;
-					return (type == 0xE7 || type == 0xEF ? Encoding.Unicode : Ansi).GetString(b);
-				case 0x63: case 0x23:
-					// NTEXT / TEXT (the client sends a statement over 4000 characters so): LONGLEN, collation, LONGLEN and data
+					return b == null ? (object)DBNull.Value : Encoding.Unicode.GetString(b);
+				case 0x63:
+					// NTEXT (the client sends a statement over 4000 characters so): LONGLEN, collation, LONGLEN and data
 					r.ReadBytes(9);
 					int n = r.ReadInt32();
-					return n < 0 ? (object)DBNull.Value : (type == 0x63 ? Encoding.Unicode : Ansi).GetString(r.ReadBytes(n));
+					return n < 0 ? (object)DBNull.Value : Encoding.Unicode.GetString(r.ReadBytes(n));
 			}
 			throw new SqlError(50000, "Parameter type 0x" + type.ToString("X2") + " is not supported.");
 		}
@@ -269,10 +250,6 @@ namespace SqlServerStandIn
 				switch (c.Kind)
 				{
 					case 'i': w.Write(new byte[] { 0x26, 4 }); break;
-					case 'I': w.Write(new byte[] { 0x26, 8 }); break;
-					case 'b': w.Write(new byte[] { 0x68, 1 }); break;
-					case 'f': w.Write(new byte[] { 0x6D, 8 }); break;
-					case 'd': w.Write(new byte[] { 0x6C, 17, c.Prec, c.Scale }); break;
 					case 't': w.Write(new byte[] { 0x6F, 8 }); break;
 					default: w.Write((byte)0xE7); w.Write((ushort)0xFFFF); w.Write(Collation); break;
 				}
@@ -298,18 +275,6 @@ namespace SqlServerStandIn
 			switch (c.Kind)
 			{
 				case 'i': w.Write((byte)4); w.Write(Convert.ToInt32(v, inv)); break;
-				case 'I': w.Write((byte)8); w.Write(Convert.ToInt64(v, inv)); break;
-				case 'b': w.Write((byte)1); w.Write((byte)(Convert.ToInt64(v, inv) != 0 ? 1 : 0)); break;
-				case 'f': w.Write((byte)8); w.Write(Convert.ToDouble(v, inv)); break;
-				case 'd':
-					decimal m = Math.Round(Convert.ToDecimal(v, inv), c.Scale, MidpointRounding.AwayFromZero);
-					for (int i = 0; i < c.Scale; i++)
-						m *= 10;
-					int[] bits = decimal.GetBits(decimal.Truncate(m));
-					w.Write((byte)17);
-					w.Write((byte)(m < 0 ? 0 : 1));
-					w.Write(bits[0]); w.Write(bits[1]); w.Write(bits[2]); w.Write(0);
-					break;
 				case 't':
 					DateTime dt = v is string ? DateTime.Parse((string)v, inv) : Convert.ToDateTime(v, inv);
 					int days = (dt.Date - Base1900).Days, ticks = (int)((long)dt.TimeOfDay.TotalMilliseconds * 0.3 + 0.5);
