@@ -7,7 +7,7 @@ namespace  MileRix.Security.FunctionControls
 	/// <summary>
 	/// Summary description for FLabel.
 	/// </summary>
-	public class FLabel:System.Web.UI.WebControls.Label
+	public class FLabel:System.Web.UI.WebControls.Label , IFunction
 	{
 
 		/// <summary>
@@ -28,8 +28,8 @@ namespace  MileRix.Security.FunctionControls
 		{
 			// Hides the label when Authorized is false. It can only hide, never show.
 			base.OnPreRender (e);
-			// Nothing in the page's control walk sets this label's Authorized, so it changes only
-			// when other code sets it.
+			// Runs after the page's own PreRender, so Authorized already reflects this request's
+			// check.
 			Visible &= Authorized;
 		}
 		#region IFunction 成员
@@ -97,8 +97,8 @@ namespace  MileRix.Security.FunctionControls
 		{
 			get
 			{
-				// Off by default. It is stored and returned, but nothing shown here reads it for
-				// the label.
+				// Off by default. When true, the page's control walk sets Authorized from
+				// HasFunction.
 				bool isFuncControl = false;
 				if (this.ViewState["IsFunctionControl"] != null)
 				{

@@ -112,12 +112,14 @@ namespace Site.Tests
 			b.Get("Examples/FunctionControls.aspx");
 			Assert.Contains("value=\"删除按钮\"", b.Html);
 			Assert.Contains(">删除超链接<", b.Html);
+			Assert.Contains(">删除标签<", b.Html);
 			Assert.Contains("__doPostBack(&#39;ctl00$ContentPlaceHolder1$lbtDelete", b.Html);
 			b = Browser.SignIn("guest", "guest");
 			b.Get("Examples/FunctionControls.aspx");
 			Assert.Contains("value=\"查看按钮\"", b.Html);
 			Assert.DoesNotContain("value=\"删除按钮\"", b.Html);
 			Assert.DoesNotContain(">删除超链接<", b.Html);
+			Assert.DoesNotContain(">删除标签<", b.Html);
 			Assert.Matches("<a id=\"[^\"]*lbtDelete\" class=\"aspNetDisabled\">删除链接</a>", b.Html);
 		}
 
