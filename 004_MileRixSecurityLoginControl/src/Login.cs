@@ -425,7 +425,13 @@ namespace MileRix.Security.LoginControl
                     }
                 }
 
-                LoginHelper.GoTo(args[1]);
+                // Only an address on this site is followed, and as it was checked here; any other
+                // goes to GoPage.
+                Uri page;
+                if (Uri.TryCreate(HttpContext.Current.Request.Url, args[1], out page) && page.Authority == HttpContext.Current.Request.Url.Authority)
+                    LoginHelper.GoTo(page.AbsoluteUri);
+                else
+                    LoginHelper.GoTo(GoPage);
             }
             else
                 LoginHelper.GoTo(GoPage);

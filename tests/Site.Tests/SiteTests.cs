@@ -56,6 +56,9 @@ namespace Site.Tests
 			b = new Browser();
 			b.Get("Login.aspx?SessionID=" + key);
 			Assert.EndsWith("/Login.aspx", b.Url.AbsolutePath);
+			// A page handed over on another host is not followed
+			b.Get("Login.aspx?SessionID=" + Soap("RedirectURL", "identity", identity) + ";http://localhost:1/");
+			Assert.EndsWith("/default.aspx", b.Url.AbsolutePath);
 		}
 
 		[Fact]
