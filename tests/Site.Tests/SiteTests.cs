@@ -144,6 +144,12 @@ namespace Site.Tests
 			Assert.Equal(NoRight, b.Text("LbErrMsg"));
 			b.Get("Pages/Error.aspx");
 			Assert.Equal("", b.Text("LbErrMsg"));
+			// The trial user holds no function, so a list page is refused too
+			b = new Browser();
+			b.Get("Login.aspx");
+			b.Post("btnTest");
+			b.Get("Pages/BugStatus/ListBugStatus.aspx");
+			Assert.EndsWith("/BugMIS/Pages/Error.aspx", b.Url.AbsolutePath);
 		}
 
 		/// <summary>The web methods that no page calls (the pages' tests take the others through 004's HWSecurity)</summary>

@@ -137,12 +137,16 @@ public partial class Pages_Bug_ModifyBug : MELNEMEX.BugMIS.UI.BasePage
                 //Update Data
                 bool ret = BLLFactory<Bug>.Instance.Update(bug, bug.ID.ToString());
                 // Attachments are posted and deletions applied only after the defect row updates
-                // successfully.
+                // successfully; otherwise the failure is shown below and the user stays on the page.
                 if (ret)
                 {
                     //Update File Data
                     BLLFactory<BugAttachment>.Instance.PostFile(bug.ID, this,
                         MultiUploader1.UploadFiles, MultiUploader1.GetDeletedFiles);
+                }
+                else
+                {
+                    throw new Exception("缺陷保存失败！");
                 }
             }
 

@@ -25,6 +25,7 @@ public class Pages_BugStatus_ListBugStatus : BasePage
     {
         base.OnInit(e);
         //初始化权限
+        this.IsFunctionControl = true;
         this.FunctionID = "BugStatus";
 
         //设置按钮是否显示

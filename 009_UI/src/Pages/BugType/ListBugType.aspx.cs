@@ -17,6 +17,7 @@ public partial class Pages_BugType_ListBugType : MELNEMEX.BugMIS.UI.BasePage
     protected override void OnInit(EventArgs e)
     {
         base.OnInit(e);
+        this.IsFunctionControl = true;
         this.FunctionID = "BugType";
 
         SearchControl1.ShowDelete = this.HasFunction("BugType/Delete");

@@ -19,6 +19,7 @@ public class Pages_PriorityType_ListPriorityType : BasePage
     {
         base.OnInit(e);
 
+        IsFunctionControl = true;
         FunctionID = "PriorityType";
 
         SearchControl1.ShowDelete = this.HasFunction("PriorityType/Delete");

@@ -18,6 +18,7 @@ public class Pages_Project_ListProject : BasePage
     protected override void OnInit(EventArgs e)
     {
         base.OnInit(e);
+        this.IsFunctionControl = true;
         this.FunctionID = "Project";
         SearchControl1.ShowDelete = HasFunction("Project/Delete");
         SearchControl1.ShowAddNew = HasFunction("Project/Add");

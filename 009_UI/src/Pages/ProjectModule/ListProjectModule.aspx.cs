@@ -17,6 +17,7 @@ public partial class Pages_ProjectModule_ListProjectModule : BasePage
     protected override void OnInit(EventArgs e)
     {
         base.OnInit(e);
+        this.IsFunctionControl = true;
         this.FunctionID = "ProjectModule";
         SearchControl1.ShowDelete = HasFunction("ProjectModule/Delete");
         SearchControl1.ShowAddNew = HasFunction("ProjectModule/Add");

@@ -17,6 +17,7 @@ public partial class Pages_ProjectSecurity_ListProjectSecurity : BasePage
     protected override void OnInit(EventArgs e)
     {
         base.OnInit(e);
+        this.IsFunctionControl = true;
         this.FunctionID = "ProjectSecurity";
         SearchControl1.ShowAddNew = false;
         SearchControl1.ShowDelete = false;
@@ -124,8 +125,10 @@ public partial class Pages_ProjectSecurity_ListProjectSecurity : BasePage
 
              
                    }
-             catch
-             {  }
+             catch (Exception ex)
+             {
+                 Helper.ShowError(this, ex, false);
+             }
        
          }
 

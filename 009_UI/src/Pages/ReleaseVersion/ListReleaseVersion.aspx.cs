@@ -19,6 +19,7 @@ public class Pages_ReleaseVersion_ListReleaseVersion : BasePage
     {
         base.OnInit(e);
 
+        IsFunctionControl = true;
         FunctionID = "ReleaseVersion";
 
         SearchControl1.ShowDelete = this.HasFunction("ReleaseVersion/Delete");

@@ -28,6 +28,7 @@ public class Pages_SeverityType_ListSeverityType : BasePage
     {
         base.OnInit(e);
         //初始化权限
+        this.IsFunctionControl = true;
         this.FunctionID = "SeverityType";
 
         //设置按钮是否显示
