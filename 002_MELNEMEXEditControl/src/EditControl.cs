@@ -190,13 +190,12 @@ namespace MELNEMEX.EditControl
         /// 每行放置的控件组数目
         /// </summary>
         [Category("显示")]
-        [DefaultValue(4)]
+        [DefaultValue(2)]
         [Description("每行放置的控件组数目，默认为2个")]
         public int RowControls
         {
             get
             {
-                // The shown default is 2, while the designer attribute says 4.
                 return GetViewState("RowControls", 2);
             }
             set
@@ -667,13 +666,6 @@ namespace MELNEMEX.EditControl
                     {
                         foreach (Control control in cell.Controls)
                         {
-                            CDropDownList ddl = control as CDropDownList;
-                            if (ddl != null)
-                            {
-                                // Fires the cascade for each drop-down at first load, so dependent
-                                // lists get filled from the starting selection.
-                                ddl.RaiseSelectedIndex();
-                            }
                             IControl c = control as IControl;
                             if (ControlType != ControlType.Add && c != null)
                             {
@@ -683,6 +675,13 @@ namespace MELNEMEX.EditControl
                                 strText = ReflectionUtil.GetProperty(EntityObject,c.FieldName.Replace("_ReInput",""))+"";
                              
                                 c.Value = strText;
+                            }
+                            CDropDownList ddl = control as CDropDownList;
+                            if (ddl != null)
+                            {
+                                // Fires the cascade for each drop-down at first load, after the
+                                // record's value is set, so dependent lists get filled from it.
+                                ddl.RaiseSelectedIndex();
                             }
                         }
                     }
@@ -838,9 +837,9 @@ namespace MELNEMEX.EditControl
                             // 2n - 1 cells after its own label. For example, a span of 2 gives 3
                             // cells.
                             cell.ColumnSpan =2*fieldInfo.ColumnSpan-1;
-                            // Skips the slots this field used, so no further field is placed in
-                            // them on this row.
-                            j +=(fieldInfo.ColumnSpan-1 );
+                            // Ends the row that many slots sooner, so the next field takes the
+                            // next free slot.
+                            numFieldsInserted -=(fieldInfo.ColumnSpan-1 );
                             ContTypeIndex +=fieldInfo.ColumnSpan-1;
                         }
 
@@ -1010,9 +1009,11 @@ namespace MELNEMEX.EditControl
                         // string.
                         msgText += string.Format("{0}：{1}\\r\\n\\r\\n", item.ViewName, ex.Message);
 
-                        // Overwritten on each failure, so this ends up as the control of the last
-                        // failing field, or null when that field's control was not found.
-                        firstErrorControl = control as Control;
+                        // Kept from the first failure, so focus goes to the first failing field.
+                        if (firstErrorControl == null)
+                        {
+                            firstErrorControl = control as Control;
+                        }
                     }//try end
 
 

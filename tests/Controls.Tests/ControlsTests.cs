@@ -143,6 +143,38 @@ namespace Controls.Tests
 			Assert.Equal(12, bug.Count);
 			Assert.Equal(new DateTime(2024, 2, 3), bug.Day);
 			Assert.False(bug.Closed);
+
+			// A field spanning two of a row's four slots leaves the fields after it in order, each once
+			ec = new Edit.EditControl();
+			NewPage(ec);
+			ec.RowControls = 4;
+			ec.EidtFields = new Edit.FieldInfo[] { new Edit.FieldInfo("Name", "名称", Edit.FieldType.StringType) { ColumnSpan = 2 },
+				new Edit.FieldInfo("Pwd", "密码", Edit.FieldType.StringType), new Edit.FieldInfo("Count", "数量", Edit.FieldType.Numeric),
+				new Edit.FieldInfo("Day", "日期", Edit.FieldType.Date), new Edit.FieldInfo("Closed", "关闭", Edit.FieldType.StringType) };
+			ec.FindControl("btnSave"); // builds the form
+			labels.Length = 0;
+			Walk(ec, labels, boxes);
+			Assert.Equal("名称：&nbsp;密码：&nbsp;数量：&nbsp;日期：&nbsp;关闭：&nbsp;", labels.ToString());
+
+			// Editing fills a dependent drop-down from the record's choice, then selects the record's value in it
+			EditProbe edit = new EditProbe();
+			NewPage(edit);
+			Edit.FieldInfo parent = new Edit.FieldInfo("Name", "名称", Edit.FieldType.StringType);
+			parent.Items = new ListItem[] { new ListItem("a"), new ListItem("b") };
+			parent.TargetFieldName = "Pwd";
+			parent.OnFillItem = delegate(DropDownList child, string value) { child.Items.Clear(); child.Items.Add(value + "1"); child.Items.Add(value + "2"); };
+			Edit.FieldInfo dependent = new Edit.FieldInfo("Pwd", "密码", Edit.FieldType.StringType);
+			dependent.Items = new ListItem[0];
+			edit.EidtFields = new Edit.FieldInfo[] { parent, dependent };
+			edit.ControlType = Edit.ControlType.Edit;
+			edit.EntityObject = new Bug { Name = "b", Pwd = "b2" };
+			edit.Load();
+			Assert.Equal("b2", ((DropDownList)edit.FindControl("ECL_Pwd")).SelectedValue);
+		}
+
+		class EditProbe : Edit.EditControl
+		{
+			public void Load() { OnLoad(EventArgs.Empty); }
 		}
 
 		class PagerProbe : Pager
