@@ -13,8 +13,8 @@ namespace MELNEMEX.SearchControl
         {
             get
             {
-                // SelectedItem is null when the list has no items, so reading Text then throws.
-                return base.SelectedItem.Text;
+                // SelectedItem is null when the list has no items; the text is then empty.
+                return base.SelectedItem == null ? string.Empty : base.SelectedItem.Text;
             }
             set
             {

@@ -24,8 +24,9 @@ namespace MELNEMEX.SearchControl
             if (icontrol != null)
             {
                 // The cookie name joins the full request URL and the control's UniqueID, so the
-                // same control keeps a separate value per page URL, query string included.
-                string key = page.Request.Url.ToString() + control.UniqueID;
+                // same control keeps a separate value per page URL, query string included. It is
+                // URL-encoded, since a browser ends a cookie's name at the query string's "=".
+                string key = System.Web.HttpUtility.UrlEncode(page.Request.Url.ToString() + control.UniqueID);
                 HttpCookie cookie = new HttpCookie(key);
                 //编码，防止有些特殊字符串保存到cookie出现错误。
                 cookie.Value = System.Web.HttpUtility.UrlEncode(icontrol.Value);
@@ -50,7 +51,7 @@ namespace MELNEMEX.SearchControl
             {
                 // This key must be built exactly as in SaveControlValue or the saved value is
                 // never found.
-                string key = page.Request.Url.ToString() + control.UniqueID;
+                string key = System.Web.HttpUtility.UrlEncode(page.Request.Url.ToString() + control.UniqueID);
                 HttpCookie cookie = page.Request.Cookies.Get(key);
                 if (cookie != null)
                 {

@@ -28,10 +28,15 @@ namespace MELNEMEX.SearchControl
             switch (fieldType)
             {
                 case FieldType.String:
-                    if (sqlOperator == SqlOperator.Like)
+                    if (sqlOperator == SqlOperator.Like || sqlOperator == SqlOperator.NotLike)
                     {
                         // Wraps the keyword for a contains match, e.g. "abc" becomes "%abc%".
                         result = string.Format("%{0}%", keyword);
+                    }
+                    else if (sqlOperator == SqlOperator.StartAt)
+                    {
+                        // A prefix match: "abc" becomes "abc%".
+                        result = keyword + "%";
                     }
                     else
                     {

@@ -63,6 +63,11 @@ namespace Site.Tests
 			Assert.Contains("搜索乙", b.Html);
 			b.Post("btnNormalSearch", "SCL_CreateTime1", "不是日期");
 			Assert.NotEmpty(b.Alerts);
+			// Remembered on a list address with a query string too
+			b.Get("Pages/Project/ListProject.aspx?from=home");
+			b.Post("btnNormalSearch", "SCL_Name", "搜索乙");
+			b.Get("Pages/Project/ListProject.aspx?from=home");
+			Assert.Equal("搜索乙", b.Text("SCL_Name"));
 		}
 
 		[Fact]
