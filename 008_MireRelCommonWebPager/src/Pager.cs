@@ -106,15 +106,18 @@ namespace MireRel.Common.WebPager
 					this.CurrentPage=GetPageBarNo()*this.PageBarPages+1;
 					break;
 				// If the text doesn't parse as an int, the exception is swallowed before the
-				// setter runs, so the page stays as it is.
+				// setter runs, so the page stays as it is. Errors of the setter reach the caller.
 				case conGoto:
+					int page;
 					try
 					{
-						this.CurrentPage = int.Parse(m_PageNum.Text);
+						page = int.Parse(m_PageNum.Text);
 					}
 					catch
 					{
+						break;
 					}
+					this.CurrentPage = page;
 					break;
 				case conExport:
 					ExcelHelper.ExportExcel(this.BindDataGrid(),this.ConnectionString,this.SQL,this.FilterParameters);
@@ -266,7 +269,8 @@ namespace MireRel.Common.WebPager
 			ddlPageRecord.Items.Add("50");
 			// int.MaxValue as the page size puts every record on one page.
 			ddlPageRecord.Items.Add(new ListItem("全部",int.MaxValue.ToString()));
-			ddlPageRecord.SelectedIndex=0;
+			// Shows the page size in use, also when OnLoad builds the list again.
+			ddlPageRecord.SelectedIndex=ddlPageRecord.Items.IndexOf(ddlPageRecord.Items.FindByValue(this.PageRecords.ToString()));
 			ddlPageRecord.SelectedIndexChanged+=new EventHandler(control_SelectedIndexChanged);
 			// The list is kept in m_Buttons under its ID, which also makes the count in
 			// setPageBarState non-zero.
@@ -363,32 +367,33 @@ namespace MireRel.Common.WebPager
 
 			// The button IDs must match the con* constants that Button_Click switches on, and the
 			// keys that setPageBarState looks up.
-			td.Controls.Add(CreateImageButton("Goto", "GO", Path.Combine(this.ImageBasePath, this.GoImagePath)));
+			td.Controls.Add(CreateImageButton("Goto", "GO", Path.Combine(this.ImageBasePath, this.GoImagePath).Replace('\\', '/')));
 			td.Controls.Add(new LiteralControl("&nbsp;&nbsp;"));
 
-			td.Controls.Add(CreateImageButton("First", "首页", Path.Combine(this.ImageBasePath, this.FirstImagePath)));
+			td.Controls.Add(CreateImageButton("First", "首页", Path.Combine(this.ImageBasePath, this.FirstImagePath).Replace('\\', '/')));
 			td.Controls.Add(new LiteralControl("&nbsp;&nbsp;"));
 
 
-			td.Controls.Add(CreateImageButton("Previous", "上一页", Path.Combine(this.ImageBasePath, this.PreviousImagePath)));
+			td.Controls.Add(CreateImageButton("Previous", "上一页", Path.Combine(this.ImageBasePath, this.PreviousImagePath).Replace('\\', '/')));
 			td.Controls.Add(new LiteralControl("&nbsp;&nbsp;"));
 
-			td.Controls.Add(CreateImageButton("Next", "下一页", Path.Combine(this.ImageBasePath, this.NextImagePath)));
+			td.Controls.Add(CreateImageButton("Next", "下一页", Path.Combine(this.ImageBasePath, this.NextImagePath).Replace('\\', '/')));
 			td.Controls.Add(new LiteralControl("&nbsp;&nbsp;"));
 
-			td.Controls.Add(CreateImageButton("Last", "尾页", Path.Combine(this.ImageBasePath, this.LastImagePath)));
+			td.Controls.Add(CreateImageButton("Last", "尾页", Path.Combine(this.ImageBasePath, this.LastImagePath).Replace('\\', '/')));
 			td.Controls.Add(new LiteralControl("&nbsp;&nbsp;"));
 			if (this.ExportEnabled)
 			{
-				td.Controls.Add(CreateImageButton("Export", "导出EXCEL", Path.Combine(this.ImageBasePath, this.ExportImagePath)));
+				td.Controls.Add(CreateImageButton("Export", "导出EXCEL", Path.Combine(this.ImageBasePath, this.ExportImagePath).Replace('\\', '/')));
 			}
 			tr.Cells.Add(td);
-			// Only on the first request does the bar start at StartPage, which may come from the
-			// session.
+			// Only on the first request does the bar start: at the page the SQL setter chose from
+			// StartPage and the page count, or at StartPage, which may come from the session, before
+			// SQL is set.
 			if (!Page.IsPostBack)
 			{
 				// 第一次显示
-				setPageBarState(this.StartPage);
+				setPageBarState(this.ViewState["CurrentPage"] == null ? this.StartPage : this.CurrentPage);
 			}
 
 			base.OnLoad(e);

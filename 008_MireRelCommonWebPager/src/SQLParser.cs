@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Text.RegularExpressions;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using MireRel.Common.DataAccess;
@@ -76,7 +77,8 @@ namespace MireRel.Common.WebPager
 		/// <returns>查询的记录总数。</returns>
 		public int ParseSQL(string p_SQLString)
 		{
-			// The whole statement is upper-cased, and this upper-cased text is what later runs.
+			// The statement is upper-cased to find ORDER BY and reverse its columns; the part before
+			// it runs as given, so its string literals keep their case.
 			string tempSql = p_SQLString.ToUpper();
 			// Only the last " ORDER BY" counts, and it needs a space before it. Its columns must
 			// resolve against the derived tables Table1 to Table3.
@@ -96,13 +98,14 @@ namespace MireRel.Common.WebPager
 			string strDescOrder = "";
 			for (int i = 0; i < num4; i++)
 			{
-				if (strTemp[i].IndexOf(" ASC") > 0)
+				// Only a direction that ends the part counts, so a column such as DESCRIPTION stays.
+				if (Regex.IsMatch(strTemp[i], " ASC\\s*$"))
 				{
-					strDescOrder = strDescOrder + strTemp[i].Replace(" ASC", " DESC");
+					strDescOrder = strDescOrder + Regex.Replace(strTemp[i], " ASC\\s*$", " DESC");
 				}
-				else if (strTemp[i].IndexOf(" DESC") > 0)
+				else if (Regex.IsMatch(strTemp[i], " DESC\\s*$"))
 				{
-					strDescOrder = strDescOrder + strTemp[i].Replace(" DESC", " ASC");
+					strDescOrder = strDescOrder + Regex.Replace(strTemp[i], " DESC\\s*$", " ASC");
 				}
 				else
 				{
@@ -115,7 +118,7 @@ namespace MireRel.Common.WebPager
 			}
 			this.DescOrderString = strDescOrder;
 
-			tempSql = tempSql.Substring(0, num2);
+			tempSql = p_SQLString.Substring(0, num2);
 
 			// The count runs with the same filter parameters as the page queries.
 			int num3 = DBHelper.ConvertToInt(DBHelper.ExecuteScalar(DBHelper.GetConnection(this.m_Pager.ConnectionString), CommandType.Text, "SELECT COUNT(*) FROM (" + tempSql + ") Table1",(IDataParameter[])m_Pager.FilterParameters));

@@ -190,6 +190,8 @@ namespace Controls.Tests
 			Assert.ThrowsAny<Exception>(() => pager.SQL = "select * from T order by Name, ID desc, Day asc");
 			Assert.Equal(" ORDER BY NAME, ID DESC, DAY ASC", pager.State("OrderString"));
 			Assert.Equal(" ORDER BY NAME DESC, ID ASC, DAY DESC", pager.State("DescOrderString"));
+			Assert.ThrowsAny<Exception>(() => pager.SQL = "select * from T order by Description");
+			Assert.Equal(" ORDER BY DESCRIPTION DESC", pager.State("DescOrderString"));
 			Exception e = Assert.ThrowsAny<Exception>(() => pager.SQL = "select * from T");
 			Assert.Equal("SQL 语句没有排序字段！", e.Message);
 		}
