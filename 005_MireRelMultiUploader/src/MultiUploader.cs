@@ -244,6 +244,7 @@ namespace MireRel.MultiUploader{
 		}
 		public override void DataBind()
 		{
+			base.DataBind();
 			this.isShowFile= (ShowFiles==null)?false:true;
 		}
 
@@ -257,6 +258,7 @@ namespace MireRel.MultiUploader{
 			scriptTxtStream.Position=0;
 			StreamReader sr=new StreamReader(scriptTxtStream);
 			string fileJS=sr.ReadToEnd();
+			sr.Close();
 			fileJS=HttpUtility.UrlDecode(fileJS);
 			fileJS=fileJS.Replace("[ThisPagePath]",this.basePath);
 			if(!Page.IsStartupScriptRegistered(ScriptKey))Page.RegisterStartupScript(ScriptKey,fileJS);
