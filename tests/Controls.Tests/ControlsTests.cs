@@ -168,13 +168,13 @@ namespace Controls.Tests
 			edit.EidtFields = new Edit.FieldInfo[] { parent, dependent };
 			edit.ControlType = Edit.ControlType.Edit;
 			edit.EntityObject = new Bug { Name = "b", Pwd = "b2" };
-			edit.Load();
+			edit.FirstLoad();
 			Assert.Equal("b2", ((DropDownList)edit.FindControl("ECL_Pwd")).SelectedValue);
 		}
 
 		class EditProbe : Edit.EditControl
 		{
-			public void Load() { OnLoad(EventArgs.Empty); }
+			public void FirstLoad() { OnLoad(EventArgs.Empty); }
 		}
 
 		class PagerProbe : Pager
