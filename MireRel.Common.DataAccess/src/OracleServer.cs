@@ -13,8 +13,7 @@ namespace MireRel.Common.DataAccess
 		#region SubClass Implements
 		internal override IDbConnection GetConnection(string connectionString)
 		{
-			OracleConnection conn = new OracleConnection(connectionString);
-			return conn;
+			return new OracleConnection(connectionString);
 		}
 		
 		internal override IDbCommand CreateCommand(IDbConnection connection,IDbTransaction trans,CommandType commandType,string commandText)

@@ -12,8 +12,7 @@ namespace MireRel.Common.DataAccess
 		#region SubClass Implements
 		internal override IDbConnection GetConnection(string connectionString)
 		{
-			SqlConnection conn = new SqlConnection(connectionString);
-			return conn;
+			return new SqlConnection(connectionString);
 		}
 		
 		internal override IDbCommand CreateCommand(IDbConnection connection,IDbTransaction trans,CommandType commandType,string commandText)

@@ -97,7 +97,7 @@ namespace MireRel.Common.DataAccess
 			}		
 		}
 		#endregion
-		#region Commont
+		#region Common
 
 		/// <summary>
 		/// 读取的连接数据库名称
