@@ -29,10 +29,7 @@ namespace MELNEMEX.EditControl
         private string m_FieldName;
         private ListItem[] m_Items;
         private string m_DefaultValue;
-        /// <summary>
-        /// Backing field of ItemsType, not of DefaultValue.
-        /// </summary>
-        private ListControlType m_DefaultValueType;
+        private ListControlType m_ItemsType;
         private string m_ViewName;
         private FieldType m_FieldType;
         /// <summary>
@@ -94,8 +91,8 @@ namespace MELNEMEX.EditControl
         /// </summary>
         public ListControlType ItemsType
         {
-            get { return m_DefaultValueType; }
-            set { m_DefaultValueType = value; }
+            get { return m_ItemsType; }
+            set { m_ItemsType = value; }
         }
 
         /// <summary>

@@ -766,7 +766,7 @@ namespace MELNEMEX.EditControl
             String viewName = string.Empty;
 
             int numFieldsInserted = 0;
-            int ContTypeIndex = 0;
+            int spanOffset = 0;
             for (int rowIndex = 0; rowIndex < totalRows; rowIndex++)
             {
                 TableRow row = new TableRow();
@@ -778,11 +778,11 @@ namespace MELNEMEX.EditControl
                 m_Table.Rows.Add(row);
                 // Turns a row's first slot into a field index by removing the extra slots used by
                 // spanning fields in earlier rows. For example, in row 1 after a span of 3, the
-                // index is 1*2 - 2 = 0 only if that field is not counted again; ContTypeIndex
+                // index is 1*2 - 2 = 0 only if that field is not counted again; spanOffset
                 // holds the running total of those extra slots.
-                numFieldsInserted = rowIndex * RowControls - ContTypeIndex;
+                numFieldsInserted = rowIndex * RowControls - spanOffset;
 
-                int columnSpanDummy =0 ;
+                int controlCount =0 ;
                 for (int j = numFieldsInserted; j < (numFieldsInserted + RowControls); j++)
                 {
                     Unit wt;
@@ -826,11 +826,11 @@ namespace MELNEMEX.EditControl
                         {
                            
 
-                            int  spanStyle = RowControls;
-                            if(columnSpanDummy>0)
+                            int  columnSpan = RowControls;
+                            if(controlCount>0)
                             {
-                                spanStyle -= columnSpanDummy;
-                                fieldInfo.ColumnSpan = spanStyle;
+                                columnSpan -= controlCount;
+                                fieldInfo.ColumnSpan = columnSpan;
                             }
 
                             // Each slot is a label cell plus a content cell, so a span of n covers
@@ -840,15 +840,15 @@ namespace MELNEMEX.EditControl
                             // Ends the row that many slots sooner, so the next field takes the
                             // next free slot.
                             numFieldsInserted -=(fieldInfo.ColumnSpan-1 );
-                            ContTypeIndex +=fieldInfo.ColumnSpan-1;
+                            spanOffset +=fieldInfo.ColumnSpan-1;
                         }
 
                         // Counts the slots used in this row so far, including the extra slots of a
                         // spanning field.
-                        columnSpanDummy++;
+                        controlCount++;
                         if (fieldInfo.ColumnSpan > 0)
                         {
-                            columnSpanDummy += fieldInfo.ColumnSpan-1;
+                            controlCount += fieldInfo.ColumnSpan-1;
                         }
 
 
