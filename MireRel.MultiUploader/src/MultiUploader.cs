@@ -136,7 +136,7 @@ namespace MireRel.MultiUploader{
 			get
 			{
 				DataSet myDS=new DataSet();
-				string strValue=(Context.Request[this.ThisClientID+"xmldata"]??"").ToString().Trim();
+				string strValue=(Context.Request[this.ThisClientID+"xmldata"]??"").Trim();
 				if(strValue.Trim()=="")return null;
 				strValue=HttpUtility.UrlDecode(strValue);
 				StringReader stream = new StringReader(strValue);
