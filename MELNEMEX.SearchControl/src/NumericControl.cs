@@ -19,11 +19,11 @@ namespace MELNEMEX.SearchControl
             CTextBox Text1 = this.CreateNumricTextBox(fieldInfo,SqlOperator.MoreThanOrEqual);
             // IDs end in 1 and 2, so field Price gives SCL_Price1 and SCL_Price2; these IDs feed
             // the UniqueID used as cookie key.
-            Text1.ID = "SCL_" + fieldInfo.FieldName + "1";
+            Text1.ID = SearchControl.SEARCH_CONTROL_NAME_PRFFIX + fieldInfo.FieldName + "1";
             this.Controls.Add(Text1);
             this.Controls.Add(new LiteralControl("至"));
             CTextBox Text2 = this.CreateNumricTextBox(fieldInfo,SqlOperator.LessThanOrEqual);
-            Text2.ID = "SCL_" + fieldInfo.FieldName + "2";
+            Text2.ID = SearchControl.SEARCH_CONTROL_NAME_PRFFIX + fieldInfo.FieldName + "2";
             this.Controls.Add(Text2);
         }
 

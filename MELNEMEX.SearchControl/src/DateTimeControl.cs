@@ -17,14 +17,14 @@ namespace MELNEMEX.SearchControl
             CTextBox txtStart = CreateDateTextBox(fieldInfo, SqlOperator.MoreThanOrEqual);
             // The "1" and "2" suffixes keep the two box IDs distinct for the same field; without
             // them both would share one ID.
-            txtStart.ID = "SCL_" + fieldInfo.FieldName + "1";
+            txtStart.ID = SearchControl.SEARCH_CONTROL_NAME_PRFFIX + fieldInfo.FieldName + "1";
             this.Controls.Add(txtStart);
 
             // Separator text shown between the start and end boxes.
             this.Controls.Add(new LiteralControl("至"));
 
             CTextBox txtEnd = CreateDateTextBox(fieldInfo, SqlOperator.LessThanOrEqual);
-            txtEnd.ID = "SCL_" + fieldInfo.FieldName + "2";
+            txtEnd.ID = SearchControl.SEARCH_CONTROL_NAME_PRFFIX + fieldInfo.FieldName + "2";
             this.Controls.Add(txtEnd);
         }
 
