@@ -35,7 +35,6 @@ namespace MireRel.Common.WebPager
 		/// <returns>需要返回的数据。</returns>
 		public DataTable GetPageData(int p_PageNo)
 		{
-			DataTable dt = null;
 			int recordsInPage = this.m_Pager.PageRecords;
 			string tempSql = "";
 			if (DBHelper.DatabaseType == DatabaseTypes.SqlServer)
@@ -67,8 +66,7 @@ namespace MireRel.Common.WebPager
 					tempSql = "SELECT * FROM (" +tempSql+DescOrderString+ ") Table2 WHERE ROWNUM <= "+recordsInPage+OrderString;
 				}
 			}
-			dt = DBHelper.ExecuteDataset(DBHelper.GetConnection(this.m_Pager.ConnectionString), CommandType.Text, tempSql ,(IDataParameter[])this.m_Pager.FilterParameters).Tables[0];	
-			return dt;
+			return DBHelper.ExecuteDataset(DBHelper.GetConnection(this.m_Pager.ConnectionString), CommandType.Text, tempSql ,this.m_Pager.FilterParameters).Tables[0];
 		}
 		/// <summary>
 		/// 分析SQL语句中的排序，得到SQLString和OrderString。OrderString是ORDER BY字段，SQLString是去掉ORDER BY 字段后的SQL语句。
@@ -82,21 +80,20 @@ namespace MireRel.Common.WebPager
 			string tempSql = p_SQLString.ToUpper();
 			// Only the last " ORDER BY" counts, and it needs a space before it. Its columns must
 			// resolve against the derived tables Table1 to Table3.
-			int num2 = tempSql.LastIndexOf(" ORDER BY");
-			if (num2 < 0)
+			int orderByIndex = tempSql.LastIndexOf(" ORDER BY");
+			if (orderByIndex < 0)
 			{
 				throw new Exception("SQL 语句没有排序字段！");
 			}
-			string strOrder = tempSql.Substring(num2);
+			string strOrder = tempSql.Substring(orderByIndex);
 			this.OrderString = strOrder;
-			string tempOrder = strOrder;
 			// Each comma-separated part is reversed. " ORDER BY NAME, ID DESC" becomes " ORDER BY
 			// NAME DESC, ID ASC".
-			string[] strTemp = tempOrder.Split(new char[] { ',' });
+			string[] strTemp = strOrder.Split(new char[] { ',' });
 			
-			int num4 = strTemp.Length;
+			int partCount = strTemp.Length;
 			string strDescOrder = "";
-			for (int i = 0; i < num4; i++)
+			for (int i = 0; i < partCount; i++)
 			{
 				// Only a direction that ends the part counts, so a column such as DESCRIPTION stays.
 				if (Regex.IsMatch(strTemp[i], " ASC\\s*$"))
@@ -111,19 +108,19 @@ namespace MireRel.Common.WebPager
 				{
 					strDescOrder = strDescOrder + strTemp[i] + " DESC";
 				}
-				if (i < (num4 - 1))
+				if (i < (partCount - 1))
 				{
 					strDescOrder = strDescOrder + ",";
 				}
 			}
 			this.DescOrderString = strDescOrder;
 
-			tempSql = p_SQLString.Substring(0, num2);
+			tempSql = p_SQLString.Substring(0, orderByIndex);
 
 			// The count runs with the same filter parameters as the page queries.
-			int num3 = DBHelper.ConvertToInt(DBHelper.ExecuteScalar(DBHelper.GetConnection(this.m_Pager.ConnectionString), CommandType.Text, "SELECT COUNT(*) FROM (" + tempSql + ") Table1",(IDataParameter[])m_Pager.FilterParameters));
+			int recordCount = DBHelper.ConvertToInt(DBHelper.ExecuteScalar(DBHelper.GetConnection(this.m_Pager.ConnectionString), CommandType.Text, "SELECT COUNT(*) FROM (" + tempSql + ") Table1",m_Pager.FilterParameters));
 			this.SQLString = tempSql;
-			return num3;
+			return recordCount;
 		}
 
 		#endregion //class functions

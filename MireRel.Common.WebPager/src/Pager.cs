@@ -208,28 +208,28 @@ namespace MireRel.Common.WebPager
 		/// <returns>数据绑定控件对象。</returns>
 		private DataGrid BindDataGrid()
 		{
-			DataGrid m_Controls = null;
+			DataGrid grid = null;
 			// Only the direct children of the parent are searched, not nested controls.
-			foreach (Control m_GridControl in this.Parent.Controls)
+			foreach (Control control in this.Parent.Controls)
 			{
-				if (m_GridControl.ID == this.BindControlID)
+				if (control.ID == this.BindControlID)
 				{
-					if (m_GridControl is DataGrid)
+					if (control is DataGrid)
 					{
-						m_Controls = (DataGrid)(m_GridControl);
+						grid = (DataGrid)(control);
 					}
 					// The search stops at the first ID match. If that control isn't a DataGrid, a
 					// new DataGrid with a bold header is returned instead.
 					break;
 				}
 			}
-			if (m_Controls == null)
+			if (grid == null)
 			{
-				m_Controls = new DataGrid();
-				m_Controls.HeaderStyle.Font.Bold = true;
+				grid = new DataGrid();
+				grid.HeaderStyle.Font.Bold = true;
 			}  
 			
-			return m_Controls;
+			return grid;
 		}
 			
 		
@@ -280,14 +280,14 @@ namespace MireRel.Common.WebPager
 
 		private void control_SelectedIndexChanged(object sender,EventArgs e)
 		{
-			DropDownList list = (DropDownList)sender as DropDownList;
+			DropDownList list = (DropDownList)sender;
 			string str = list.SelectedValue;
 			if (!string.IsNullOrEmpty(str))
 			{
-				int num = Convert.ToInt32(str);
+				int pageSize = Convert.ToInt32(str);
 				// The size is stored before the page is set, so the setter clamps against the page
 				// count for the new size.
-				this.PageRecords = num;
+				this.PageRecords = pageSize;
 				this.CurrentPage = 1;
 			}
 		
@@ -365,26 +365,24 @@ namespace MireRel.Common.WebPager
 			lblTemp.Text="&nbsp;页";
 			td.Controls.Add(lblTemp);
 
-			// The button IDs must match the con* constants that Button_Click switches on, and the
-			// keys that setPageBarState looks up.
-			td.Controls.Add(CreateImageButton("Goto", "GO", Path.Combine(this.ImageBasePath, this.GoImagePath).Replace('\\', '/')));
+			td.Controls.Add(CreateImageButton(conGoto, "GO", Path.Combine(this.ImageBasePath, this.GoImagePath).Replace('\\', '/')));
 			td.Controls.Add(new LiteralControl("&nbsp;&nbsp;"));
 
-			td.Controls.Add(CreateImageButton("First", "首页", Path.Combine(this.ImageBasePath, this.FirstImagePath).Replace('\\', '/')));
+			td.Controls.Add(CreateImageButton(conFirst, "首页", Path.Combine(this.ImageBasePath, this.FirstImagePath).Replace('\\', '/')));
 			td.Controls.Add(new LiteralControl("&nbsp;&nbsp;"));
 
 
-			td.Controls.Add(CreateImageButton("Previous", "上一页", Path.Combine(this.ImageBasePath, this.PreviousImagePath).Replace('\\', '/')));
+			td.Controls.Add(CreateImageButton(conPrevious, "上一页", Path.Combine(this.ImageBasePath, this.PreviousImagePath).Replace('\\', '/')));
 			td.Controls.Add(new LiteralControl("&nbsp;&nbsp;"));
 
-			td.Controls.Add(CreateImageButton("Next", "下一页", Path.Combine(this.ImageBasePath, this.NextImagePath).Replace('\\', '/')));
+			td.Controls.Add(CreateImageButton(conNext, "下一页", Path.Combine(this.ImageBasePath, this.NextImagePath).Replace('\\', '/')));
 			td.Controls.Add(new LiteralControl("&nbsp;&nbsp;"));
 
-			td.Controls.Add(CreateImageButton("Last", "尾页", Path.Combine(this.ImageBasePath, this.LastImagePath).Replace('\\', '/')));
+			td.Controls.Add(CreateImageButton(conLast, "尾页", Path.Combine(this.ImageBasePath, this.LastImagePath).Replace('\\', '/')));
 			td.Controls.Add(new LiteralControl("&nbsp;&nbsp;"));
 			if (this.ExportEnabled)
 			{
-				td.Controls.Add(CreateImageButton("Export", "导出EXCEL", Path.Combine(this.ImageBasePath, this.ExportImagePath).Replace('\\', '/')));
+				td.Controls.Add(CreateImageButton(conExport, "导出EXCEL", Path.Combine(this.ImageBasePath, this.ExportImagePath).Replace('\\', '/')));
 			}
 			tr.Cells.Add(td);
 			// Only on the first request does the bar start: at the page the SQL setter chose from
@@ -416,7 +414,7 @@ namespace MireRel.Common.WebPager
 		public void Refresh()
 		{
 			// The old count decides below whether the controls have to be rebuilt.
-			int m_oldTotal=this.TotalRecords;
+			int oldTotal=this.TotalRecords;
 
 			this.TotalRecords = this.Parser.ParseSQL(this.SQL);
 
@@ -431,7 +429,7 @@ namespace MireRel.Common.WebPager
 			this.BoundPageData(newPage);
 			
 			//检查记录总数有无变化
-			if(m_oldTotal!=this.TotalRecords)
+			if(oldTotal!=this.TotalRecords)
 			{
 				// OnLoad builds fresh controls so the info text shows the new count. Bar state
 				// must be set after that, on the new controls.
@@ -471,13 +469,13 @@ namespace MireRel.Common.WebPager
 
 			//Previous
 			bool buttonRuleValue = pageNumber > 1;
-			((WebControl)this.m_Buttons["First"]).Enabled = buttonRuleValue;
-			((WebControl)this.m_Buttons["Previous"]).Enabled = buttonRuleValue;
+			((WebControl)this.m_Buttons[conFirst]).Enabled = buttonRuleValue;
+			((WebControl)this.m_Buttons[conPrevious]).Enabled = buttonRuleValue;
 			int totalPages = this.GetTotalPages();
 			//Next
 			buttonRuleValue = pageNumber < totalPages;
-			((WebControl)this.m_Buttons["Next"]).Enabled = buttonRuleValue;
-			((WebControl)this.m_Buttons["Last"]).Enabled = buttonRuleValue;
+			((WebControl)this.m_Buttons[conNext]).Enabled = buttonRuleValue;
+			((WebControl)this.m_Buttons[conLast]).Enabled = buttonRuleValue;
 
 			string strCurPageValue = pageNumber.ToString();
 			this.m_PageNum.Text = strCurPageValue;
