@@ -4,7 +4,7 @@ set -e
 cd "$(dirname "$0")"
 export MONO_IOMAP=all
 build() { dotnet build BugMIS.slnx -nologo -v q "$@"; }
-site=009_UI/src run=.run
+site=MELNEMEX.BugMIS.UI/src run=.run
 # Ports come from web.config: the site's from the HWSecurity URL, the SQL stand-in's from the Base64 DataAccess.
 setting() { sed -n "s/.*key=\"$1\" value=\"\([^\"]*\)\".*/\1/p" $site/web.config; }
 stop() {

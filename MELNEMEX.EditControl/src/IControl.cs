@@ -31,15 +31,7 @@ namespace MELNEMEX.EditControl
         String = 1,
         Numeric,
         DateTime,
-        Boolean,
-        /// <summary>
-        /// 页面使用的别名：文本即 String，日期、时间即 DateTime
-        /// </summary>
-        StringType = String,
-        TextBox = String,
-        DateTimeType = DateTime,
-        Date = DateTime,
-        Time = DateTime
+        Boolean
     }
 
     /// <summary>
@@ -50,13 +42,7 @@ namespace MELNEMEX.EditControl
     {
         Add,
         Edit,
-        View,
-        /// <summary>
-        /// 页面使用的别名：新建即 Add，修改即 Edit，详情即 View
-        /// </summary>
-        Create = Add,
-        Modify = Edit,
-        Details = View
+        View
     }
 
     /// <summary>

@@ -30,11 +30,6 @@ namespace MELNEMEX.SearchControl
         /// <summary>
         /// bool 布尔类型
         /// </summary>
-        Boolean = 4,
-        /// <summary>
-        /// 页面使用的别名，即 String（文本框）
-        /// </summary>
-        StringType = String,
-        TextBox = String
+        Boolean = 4
     }
 }

@@ -55,9 +55,9 @@ namespace Controls.Tests
 			Search.SearchControl sc = new Search.SearchControl();
 			sc.RememberValue = false;
 			Page page = NewPage(sc);
-			Search.FieldInfo name = new Search.FieldInfo("Name", "名称", Search.FieldType.TextBox);
+			Search.FieldInfo name = new Search.FieldInfo("Name", "名称", Search.FieldType.String);
 			name.DefaultValue = "ab";
-			Search.FieldInfo status = new Search.FieldInfo("Status", "状态", Search.FieldType.StringType);
+			Search.FieldInfo status = new Search.FieldInfo("Status", "状态", Search.FieldType.String);
 			status.Items = new ListItem[] { new ListItem("a", "1"), new ListItem("b", "2'") };
 			sc.SearchFields = new Search.FieldInfo[] { name, new Search.FieldInfo("Price", "价格", Search.FieldType.Numeric),
 				new Search.FieldInfo("Day", "日期", Search.FieldType.DateTime), status };
@@ -103,12 +103,12 @@ namespace Controls.Tests
 			Page page = NewPage(ec);
 			Bug bug = new Bug();
 			object saved = null;
-			Edit.FieldInfo name = new Edit.FieldInfo("Name", "名称", Edit.FieldType.StringType);
+			Edit.FieldInfo name = new Edit.FieldInfo("Name", "名称", Edit.FieldType.String);
 			name.IsRequired = true;
-			Edit.FieldInfo pwd = new Edit.FieldInfo("Pwd", "密码", Edit.FieldType.TextBox);
+			Edit.FieldInfo pwd = new Edit.FieldInfo("Pwd", "密码", Edit.FieldType.String);
 			pwd.TextBoxMode = TextBoxMode.Password;
 			ec.EidtFields = new Edit.FieldInfo[] { name, pwd, new Edit.FieldInfo("Count", "数量", Edit.FieldType.Numeric),
-				new Edit.FieldInfo("Day", "日期", Edit.FieldType.Date), new Edit.FieldInfo("Closed", "关闭", Edit.FieldType.Boolean) };
+				new Edit.FieldInfo("Day", "日期", Edit.FieldType.DateTime), new Edit.FieldInfo("Closed", "关闭", Edit.FieldType.Boolean) };
 			ec.EntityObject = bug;
 			ec.ShowErrorAfter = true;
 			ec.OnSaveData = delegate(object entity) { saved = entity; };
@@ -148,9 +148,9 @@ namespace Controls.Tests
 			ec = new Edit.EditControl();
 			NewPage(ec);
 			ec.RowControls = 4;
-			ec.EidtFields = new Edit.FieldInfo[] { new Edit.FieldInfo("Name", "名称", Edit.FieldType.StringType) { ColumnSpan = 2 },
-				new Edit.FieldInfo("Pwd", "密码", Edit.FieldType.StringType), new Edit.FieldInfo("Count", "数量", Edit.FieldType.Numeric),
-				new Edit.FieldInfo("Day", "日期", Edit.FieldType.Date), new Edit.FieldInfo("Closed", "关闭", Edit.FieldType.StringType) };
+			ec.EidtFields = new Edit.FieldInfo[] { new Edit.FieldInfo("Name", "名称", Edit.FieldType.String) { ColumnSpan = 2 },
+				new Edit.FieldInfo("Pwd", "密码", Edit.FieldType.String), new Edit.FieldInfo("Count", "数量", Edit.FieldType.Numeric),
+				new Edit.FieldInfo("Day", "日期", Edit.FieldType.DateTime), new Edit.FieldInfo("Closed", "关闭", Edit.FieldType.String) };
 			ec.FindControl("btnSave"); // builds the form
 			labels.Length = 0;
 			Walk(ec, labels, boxes);
@@ -159,11 +159,11 @@ namespace Controls.Tests
 			// Editing fills a dependent drop-down from the record's choice, then selects the record's value in it
 			EditProbe edit = new EditProbe();
 			NewPage(edit);
-			Edit.FieldInfo parent = new Edit.FieldInfo("Name", "名称", Edit.FieldType.StringType);
+			Edit.FieldInfo parent = new Edit.FieldInfo("Name", "名称", Edit.FieldType.String);
 			parent.Items = new ListItem[] { new ListItem("a"), new ListItem("b") };
 			parent.TargetFieldName = "Pwd";
 			parent.OnFillItem = delegate(DropDownList child, string value) { child.Items.Clear(); child.Items.Add(value + "1"); child.Items.Add(value + "2"); };
-			Edit.FieldInfo dependent = new Edit.FieldInfo("Pwd", "密码", Edit.FieldType.StringType);
+			Edit.FieldInfo dependent = new Edit.FieldInfo("Pwd", "密码", Edit.FieldType.String);
 			dependent.Items = new ListItem[0];
 			edit.EidtFields = new Edit.FieldInfo[] { parent, dependent };
 			edit.ControlType = Edit.ControlType.Edit;

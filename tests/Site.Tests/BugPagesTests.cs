@@ -58,7 +58,7 @@ namespace Site.Tests
 			Assert.Equal("3", b.Text("ddlBugStatus"));
 			Assert.Contains("BugName: 待修改 -> 已修改", b.Html);
 			Assert.Contains("BugStatus_ID: 1 -> 3", b.Html);
-			Assert.False(File.Exists(Path.Combine(SiteFixture.Dir, "009_UI/src" + old.Item2.Substring("/BugMIS".Length))));
+			Assert.False(File.Exists(Path.Combine(SiteFixture.Dir, "MELNEMEX.BugMIS.UI/src" + old.Item2.Substring("/BugMIS".Length))));
 		}
 
 		[Fact]

@@ -36,7 +36,7 @@ namespace Site.Tests
 		/// <summary>Runs sql with the parameters (name, value, ...) on the site's database (web.config's DataAccess); gives the first value</summary>
 		public static object Sql(string sql, params object[] parameters)
 		{
-			string config = File.ReadAllText(Path.Combine(Dir, "009_UI/src/web.config"));
+			string config = File.ReadAllText(Path.Combine(Dir, "MELNEMEX.BugMIS.UI/src/web.config"));
 			string data = Regex.Match(config, "key=\"DataAccess\" value=\"([^\"]*)\"").Groups[1].Value;
 			using (SqlConnection c = new SqlConnection(Encoding.UTF8.GetString(Convert.FromBase64String(data))))
 			{
